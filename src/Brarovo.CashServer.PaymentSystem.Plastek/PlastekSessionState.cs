@@ -1,0 +1,9 @@
+namespace Brarovo.CashServer.PaymentSystem.Plastek {
+    public enum PlastekSessionState {
+        NEW,
+        OPENING,
+        OPENED,
+        CLOSING,
+        CLOSED,
+    }
+}

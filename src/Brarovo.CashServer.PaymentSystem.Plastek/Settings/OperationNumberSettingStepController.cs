@@ -1,0 +1,15 @@
+using Brarovo.Front.Controllers.Settings;
+
+namespace Brarovo.CashServer.PaymentSystem.Plastek.Settings
+{
+    /// <summary>
+    /// Основная формы авторизации с карты лояльности и доступом к сумам и операциям по картам
+    /// </summary>
+    internal sealed class OperationNumberSettingStepController : StepController<OperationNumberSettingsStepModel>
+    {
+        public OperationNumberSettingStepController(OperationNumberSettingsStepModel model) :
+            base(model)
+        {
+        }
+    }
+}

@@ -1,0 +1,32 @@
+using System.Collections.Generic;
+using System.Xml.Linq;
+using Brarovo.Data;
+using Brarovo.CashServer.Services.Data;
+using Brarovo.Common.Extensions;
+using Brarovo.Framework.Common.Print.Tags.Xml;
+using Brarovo.Front.Localization.Resources;
+
+namespace Brarovo.CashServer.PaymentSystem.Plastek.Cheque {
+    internal sealed class PlastekPayInBonusCheque : PlastekCardCheque<PlastekPayInBonusResult> {
+        protected override bool HasSignature {
+            get { return true; }
+        }
+
+        protected override string OperationName {
+            get { return PlastekLocalResources.TaskPayInBonus; }
+        }
+
+        public PlastekPayInBonusCheque() {}
+
+        public PlastekPayInBonusCheque(string cardNumber) : base(cardNumber, null) {}
+
+        protected override IEnumerable<XElement> PrintBody() {
+            yield return new F1(new Pair(PlastekLocalResources.ChequeSum, PlastekDriverHelper.FormatSum(Result.Sum.GetValueOrFakeDefault())));
+            yield return new F1(new Pair(PlastekLocalResources.ChequeBalance, PlastekDriverHelper.FormatSum(Result.Balance.GetValueOrFakeDefault())));
+            yield return new F1(new Pair(PlastekLocalResources.ChequeTotalBalance, PlastekDriverHelper.FormatSum(Result.TotalBalance.GetValueOrFakeDefault())));
+            yield return new Left(string.Format(PlastekLocalResources.ChequeBonusSumPattern, PlastekDriverHelper.FormatSum(Result.Bonus.GetValueOrFakeDefault())));
+            yield return new Left(string.Format(PlastekLocalResources.ChequeTransactionIdPattern, Result.TransactionId));
+            yield return new Left(string.Format(PlastekLocalResources.ChequeHostDatePattern, PlastekDriverHelper.ConvertHostDate(Result.OperationTime)));
+        }
+    }
+}

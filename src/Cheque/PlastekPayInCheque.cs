@@ -1,0 +1,31 @@
+using System.Collections.Generic;
+using System.Xml.Linq;
+using Brarovo.Data;
+using Brarovo.CashServer.Services.Data;
+using Brarovo.Common.Extensions;
+using Brarovo.Framework.Common.Print.Tags.Xml;
+using Brarovo.Front.Localization.Resources;
+
+namespace Brarovo.CashServer.PaymentSystem.Plastek.Cheque {
+    internal sealed class PlastekPayInCheque : PlastekCardCheque<PlastekPayInResult> {
+        protected override bool HasSignature {
+            get { return true; }
+        }
+
+        protected override string OperationName {
+            get { return PlastekLocalResources.TaskPayIn; }
+        }
+
+        public PlastekPayInCheque() {}
+
+        public PlastekPayInCheque(string cardNumber) : base(cardNumber, null) {}
+
+        protected override IEnumerable<XElement> PrintBody() {
+            yield return new F1(new Pair(PlastekLocalResources.ChequeSum, PlastekDriverHelper.FormatSum(Result.Sum.GetValueOrFakeDefault())));
+            yield return new F1(new Pair(PlastekLocalResources.ChequeBalance, PlastekDriverHelper.FormatSum(Result.Balance.GetValueOrFakeDefault())));
+            yield return new F1(new Pair(PlastekLocalResources.ChequeTotalBalance, PlastekDriverHelper.FormatSum(Result.TotalBalance.GetValueOrFakeDefault())));
+            yield return new Left(string.Format(PlastekLocalResources.ChequeTransactionIdPattern, Result.TransactionId));
+            yield return new Left(string.Format(PlastekLocalResources.ChequeHostDatePattern, PlastekDriverHelper.ConvertHostDate(Result.OperationTime)));
+        }
+    }
+}
