@@ -119,7 +119,7 @@ namespace Brarovo.CashServer.PaymentSystem.Plastek
 		{
 			if (cheque.AutoPrint)
 			{
-				cheque.Print();
+				cheque.Print(null);
 			}
 		}
 

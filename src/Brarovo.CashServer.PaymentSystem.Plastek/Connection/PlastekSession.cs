@@ -1,7 +1,6 @@
 using log4net;
 using Brarovo.CashServer.Data.Entities;
 using Brarovo.CashServer.Data.Entities.CashServerEntities;
-using Brarovo.CashServer.PaymentSystem.Plastek.Connection.Driver;
 using Brarovo.CashServer.PaymentSystem.Plastek.Cheque;
 using Brarovo.CashServer.Services;
 using Brarovo.CashServer.Services.Data;

@@ -1,7 +1,6 @@
 using Brarovo.CashServer.Services;
 using Brarovo.CashServer.Services.Extensions;
 using Brarovo.Data;
-using Brarovo.Front.Api.UI;
 using Brarovo.Front.Common.MVCFramework.ModelInterfaces.ValueInput;
 
 namespace Brarovo.CashServer.PaymentSystem.Plastek.View {

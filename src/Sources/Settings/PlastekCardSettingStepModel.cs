@@ -2,7 +2,6 @@ using System;
 using System.Windows;
 
 using Brarovo.Framework;
-using Brarovo.Framework.Default;
 using Brarovo.Front.Common.MVCFramework;
 using Brarovo.Front.Common.MVCFramework.ModelInterfaces.ValueInput;
 using Brarovo.Front.Model;
