@@ -337,7 +337,12 @@ namespace Brarovo.Front.Model.Settings {
 
     protected new void SetValue(DependencyProperty property, object value) {
       var old = GetValue(property);
-      base.SetValue(property, value);
+      // Mono's WindowsBase takes no null value: clearing the property gives its default, null.
+      if (value == null) {
+        ClearValue(property);
+      } else {
+        base.SetValue(property, value);
+      }
       Changed(property, old, value);
     }
 

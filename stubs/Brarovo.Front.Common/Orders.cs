@@ -122,7 +122,7 @@ namespace Brarovo.CashServer.Services.Data {
   /// A payment by a card: the host creates its card transactions, runs processing, cancel and storno through the
   /// overrides, and saves each completed transaction as a front entity.
   /// </summary>
-  public abstract class CardPaymentItem<TTransaction> : PaymentItem where TTransaction : Entity {
+  public abstract class CardPaymentItem<TTransaction> : PaymentItem, ICardPaymentItem where TTransaction : Entity {
     protected CardPaymentItem() { }
 
     protected CardPaymentItem(Guid id, IPaymentType paymentType, decimal sum) : base(id, paymentType, sum) { }
@@ -173,6 +173,14 @@ namespace Brarovo.CashServer.Services.Data {
       Status = PaymentItemStatus.Storned;
       ServiceFactory.Instance.FrontEntities.Save(stornoTransaction);
     }
+  }
+
+  /// <summary>What the host calls on a payment by a card.</summary>
+  public interface ICardPaymentItem : IPaymentItem {
+    void Process(IBaseOrderBuilder orderBuilder, ILockedObjectsToken token, ICafeSession cafeSession, IUser cashier, IOrderMultiSaver orderSaver);
+    void SaveTransaction();
+    void Cancel(IBaseOrder order, ICafeSession cafeSession, IUser cashier);
+    void Storno(IBaseOrder order, ICafeSession cafeSession, IUser cashier);
   }
 
   /// <summary>A payment item whose data the host asks for before adding it to an order.</summary>

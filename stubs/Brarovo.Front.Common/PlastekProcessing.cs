@@ -2,11 +2,11 @@
 // service client (Brarovo.Common.Plastek) that reads card info from it.
 //
 // Rules it applies:
-// - Card accounts: status (values of PlastekCardStatus), balance, total paid in, total paid out, bonus percent, and
-//   activation, last-use and expiry times. A card it does not know is not activated.
+// - Card accounts: status (values of PlastekCardStatus), balance, total paid in, total paid out, bonus percent (5 %
+//   for every card), and activation, last-use and expiry (a year after activation) times. A card it does not know is not activated.
 // - Card operations need an open session of the task's terminal; card info and reports do not.
 // - Activation (1) takes a card that is not active, makes it active and pays the sum in. Activation with bonus (80)
-//   does the same and pays in the bonus percent of the sum as bonus.
+//   does the same and pays in the card's bonus percent of the sum as bonus.
 // - Pay in (3), pay in bonus (81: the bonus percent of the sum), pay out (2), authorization (73), its confirmation (82)
 //   and its void (74), lock (23), return (24), void (46) and replace (48) take an active card; unlock (25) takes a
 //   blocked one. An unknown card or one never activated is refused with NCode 8; a blocked card, or any other status,
@@ -17,9 +17,9 @@
 //   the card. Both log a negative sum and the voided transaction in SecondTransactionId.
 // - Replace moves the balance of an active card to a new card and marks the old one replaced.
 // - Every operation gets a new transaction id (above 100000) and is logged with its code (PlastekDriverHelper's
-//   table), UTC time, card, sum, balance after it, terminal and login. Reports read the log of the task's terminal
-//   from the start time (inclusive) to the end time (exclusive).
-// - A refusal answers Success = false, the message, details "<message>@<terminal>|<login>" and an NCode.
+//   table), UTC time to the second, card, sum, balance after it, terminal and login. Reports read the log of the
+//   task's terminal (the card report: of every terminal) from the start time to the end time, both included.
+// - An answer carries a message: what was done, or why it was refused. A refusal answers Success = false, the message, details "<message>@<terminal>|<login>" and an NCode.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -45,7 +45,7 @@ namespace Brarovo.Common.Plastek {
     /// <summary>Issues an active card with a balance, as the processing company does.</summary>
     public void IssueCard(string number, decimal balance) {
       lock (this) {
-        accounts[number] = new Account { Status = PlastekCardStatus.STATUS_ACTIVE.Value, Balance = balance, TotalPayIn = balance, ActivationTime = DateTime.UtcNow };
+        accounts[number] = new Account { Status = PlastekCardStatus.STATUS_ACTIVE.Value, Balance = balance, TotalPayIn = balance, BonusPercent = BonusPercent, ActivationTime = DateTime.UtcNow };
       }
     }
 
@@ -140,7 +140,7 @@ namespace Brarovo.Common.Plastek {
     }
 
     private AgentPostResult ActivateCard(PlastekActivateCardTask task, Context context) {
-      var account = NewAccount(task.Card.Number, 0);
+      var account = NewAccount(task.Card.Number);
       account.Balance += task.Sum;
       account.TotalPayIn += task.Sum;
       var operation = Log(1, task.Card.Number, task.Sum, context);
@@ -148,7 +148,7 @@ namespace Brarovo.Common.Plastek {
     }
 
     private AgentPostResult ActivateBonus(PlastekActivateBonusTask task, Context context) {
-      var account = NewAccount(task.Card.Number, BonusPercent);
+      var account = NewAccount(task.Card.Number);
       var bonus = Bonus(account, task.Sum);
       var operation = Log(80, task.Card.Number, bonus, context);
       return Fill(new PlastekActivateBonusResult { Sum = task.Sum, Balance = account.Balance, BonusPercent = account.BonusPercent, Bonus = bonus }, operation, context);
@@ -248,7 +248,7 @@ namespace Brarovo.Common.Plastek {
 
     private AgentPostResult Replace(PlastekReplaceCardTask task, Context context) {
       var old = Active(task.CardNumber);
-      var account = NewAccount(task.NewCard.Number, old.BonusPercent);
+      var account = NewAccount(task.NewCard.Number);
       account.Balance = old.Balance;
       account.TotalPayIn = old.TotalPayIn;
       account.TotalPayOut = old.TotalPayOut;
@@ -280,12 +280,12 @@ namespace Brarovo.Common.Plastek {
       return result;
     }
 
-    private Account NewAccount(string number, decimal bonusPercent) {
+    private Account NewAccount(string number) {
       Account account;
       if (accounts.TryGetValue(number, out account) && account.Status != PlastekCardStatus.STATUS_NOT_REGISTERED.Value) {
         throw new Refusal(Refused, string.Format("Card {0} is already activated", number));
       }
-      account = new Account { Status = PlastekCardStatus.STATUS_ACTIVE.Value, BonusPercent = bonusPercent, ActivationTime = DateTime.UtcNow };
+      account = new Account { Status = PlastekCardStatus.STATUS_ACTIVE.Value, BonusPercent = BonusPercent, ActivationTime = DateTime.UtcNow };
       accounts[number] = account;
       return account;
     }
@@ -343,7 +343,7 @@ namespace Brarovo.Common.Plastek {
       Account account = null;
       var operation = new Operation {
         TransactionId = ++lastTransactionId,
-        Time = DateTime.UtcNow,
+        Time = Parse(Format(DateTime.UtcNow)),
         OperationType = operationType,
         CardNumber = number,
         Sum = sum,
@@ -359,6 +359,9 @@ namespace Brarovo.Common.Plastek {
 
     private static T Fill<T>(T result, Operation operation, Context context) where T : PlastekOperationTaskResult {
       result.Success = true;
+      result.Message = operation.CardNumber == null
+        ? string.Format("Transaction {0} done", operation.TransactionId)
+        : string.Format(CultureInfo.InvariantCulture, "Card {0}: transaction {1} done, balance {2:0.00}", operation.CardNumber, operation.TransactionId, operation.Balance);
       result.TransactionId = operation.TransactionId;
       result.OperationTime = Format(operation.Time);
       return Identify(result, context);
@@ -380,7 +383,7 @@ namespace Brarovo.Common.Plastek {
     private IEnumerable<Operation> Between(PlastekOperationsReportTask task, Context terminalOf) {
       var start = Parse(task.StartTime);
       var end = Parse(task.EndTime);
-      return log.Where(o => o.Time >= start && o.Time < end && (terminalOf == null || o.Terminal == terminalOf.Terminal)).ToList();
+      return log.Where(o => o.Time >= start && o.Time <= end && (terminalOf == null || o.Terminal == terminalOf.Terminal)).ToList();
     }
 
     private static DateTime Parse(string time) {

@@ -81,7 +81,7 @@ namespace Brarovo.CashServer.PaymentSystem.Plastek.Reports
             var setup = ServiceFactory.Instance.Config.CafeSetup.Instance;
             var startTime = setup.BusinessDateSettings.DayStartTime;
             var openDate = session.OpenDate;
-            return openDate.TimeOfDay.TotalMinutes < startTime.Minutes ? openDate.AddDays(-1).Date : openDate.Date;
+            return openDate.TimeOfDay.TotalMinutes < startTime.TotalMinutes ? openDate.AddDays(-1).Date : openDate.Date;
         }
 
 	    /// <summary>

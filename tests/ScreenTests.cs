@@ -1,0 +1,174 @@
+using System;
+using Brarovo.CashServer.PaymentSystem.Plastek.Settings;
+using Brarovo.CashServer.PaymentSystem.Plastek.View;
+using Brarovo.CashServer.Services.Data;
+using Brarovo.CashServer.Services.Data.CardParsers;
+using Brarovo.CashServer.Services.RmsEntityRazorWrappers;
+using Brarovo.Data;
+using Brarovo.Front.Common.MessageBox;
+using Brarovo.Front.Controllers;
+using Brarovo.Front.Controllers.Core;
+using Brarovo.Front.Model;
+using Xunit;
+using static Brarovo.CashServer.PaymentSystem.Plastek.Tests.Plastek;
+
+namespace Brarovo.CashServer.PaymentSystem.Plastek.Tests {
+  public sealed class ScreenTests {
+    private static readonly User Waiter = SavedUser("Boris", "2222");
+
+    private static User SavedUser(string name, string pin) {
+      var user = new User(name, pin);
+      Server.ServerEntities.Save(user);
+      return user;
+    }
+
+    private static void Type(object input, string digits) { ((DigitStringValueInputModel)input).StringValue = digits; }
+
+    private static void Type(object input, decimal value) { ((DecimalValueInputModel)input).DecimalValue = value; }
+
+    [Fact]
+    public void ThePlastekCardStepHasACardOnceTwelveDigitsAreTypedAndSavesIt() {
+      var step = new PlastekCardSettingStepModel();
+      Type(step.InputValue, "12345678901");
+      Assert.Null(step.PlastekCard);
+      Assert.False(step.IsValid);
+
+      Type(step.InputValue, "123456789012");
+      Assert.True(step.IsValid);
+      var settings = new PlastekReportSettings();
+      ((Brarovo.Front.Common.MVCFramework.ModelInterfaces.Settings.ISettingsStepModelBase)step).Save(settings);
+      Assert.Equal("123456789012", settings.PlastekCard.Number);
+      Assert.True(settings.PlastekCard.IsCardByNumber);
+    }
+
+    [Fact]
+    public void TheCardNumberStepIsValidAtTwelveDigitsAndSavesTheNumber() {
+      var step = new CardNumberSettingsStepModel();
+      Type(step.InputValue, "1234");
+      Assert.False(step.IsValid);
+      Type(step.InputValue, "123456789012");
+      Assert.True(step.IsValid);
+
+      var settings = new PlastekReportSettings();
+      ((Brarovo.Front.Common.MVCFramework.ModelInterfaces.Settings.ISettingsStepModelBase)step).Save(settings);
+      Assert.Equal("123456789012", settings.CardNumber);
+    }
+
+    [Fact]
+    public void TheOperationNumberStepIsValidAboveOneHundredThousand() {
+      var step = new OperationNumberSettingsStepModel();
+      Type(step.InputValue, 100000m);
+      Assert.False(step.IsValid);
+      Type(step.InputValue, 100001m);
+      Assert.True(step.IsValid);
+
+      var settings = new PlastekReportSettings();
+      ((Brarovo.Front.Common.MVCFramework.ModelInterfaces.Settings.ISettingsStepModelBase)step).Save(settings);
+      Assert.Equal(100001, settings.OperationNumber);
+    }
+
+    [Fact]
+    public void TheMoneyStepTakesAPositiveMultipleOfTheSalePriceOrAnyPositiveSumWithoutAPrice() {
+      var step = new MoneySettingsStepModel(100);
+      Type(step.SumNumpadState, 250m);
+      Assert.False(step.IsValid);
+      Type(step.SumNumpadState, 300m);
+      Assert.True(step.IsValid);
+
+      var free = new MoneySettingsStepModel(0);
+      Type(free.SumNumpadState, 0m);
+      Assert.False(free.IsValid);
+      Type(free.SumNumpadState, 12.5m);
+      Assert.True(free.IsValid);
+
+      var settings = new PlastekReportSettings();
+      ((Brarovo.Front.Common.MVCFramework.ModelInterfaces.Settings.ISettingsStepModelBase)step).Save(settings);
+      Assert.Equal(300, settings.Amount);
+    }
+
+    [Fact]
+    public void TheEmployeeCardStepTakesAPinOfAnAllowedUserAndMarksAUserWithoutThePermission() {
+      var step = new AuthCardSettingsStepModel(Permission.PAYMENT_SYSTEM_ADMINISTRATION);
+      Type(step.InputValue, Host.Cashier.Pin);
+      Assert.Same(Host.Cashier, step.AuthCard.User);
+      Assert.True(step.IsValid);
+      Assert.False(step.NotEnoughPermissions);
+
+      step.AuthCard = new AuthCard(Waiter);
+      Assert.False(step.IsValid);
+      Assert.True(step.NotEnoughPermissions);
+
+      var settings = new PlastekReportSettings();
+      ((Brarovo.Front.Common.MVCFramework.ModelInterfaces.Settings.ISettingsStepModelBase)step).Save(settings);
+      Assert.Same(Waiter, settings.AuthCard.User);
+    }
+
+    [Fact]
+    public void TheCardStepsTakeASwipedCardWhileEnteredOnly() {
+      Host.CashPage.EndEditing();
+      var step = new PlastekCardSettingStepModel();
+      var controller = new PlastekCardStepController(step);
+      controller.OnEnterStep();
+      CardProcessor.Instance.Swipe(Track("123456789012"));
+      Assert.Equal("123456", step.PlastekCard.Range);
+      controller.OnLeaveStep();
+      CardProcessor.Instance.Swipe(Track("210987654321"));
+      Assert.Equal("123456789012", step.PlastekCard.Number);
+
+      var auth = new AuthCardSettingsStepModel(Permission.PAYMENT_SYSTEM_ADMINISTRATION);
+      var authController = new AuthCardStepController(auth);
+      authController.OnEnterStep();
+      CardProcessor.Instance.RollCard(new AuthCard(Host.Cashier), "auth");
+      Assert.True(auth.IsValid);
+      authController.OnLeaveStep();
+      CardProcessor.Instance.RollCard(new AuthCard(Waiter), "auth");
+      Assert.Same(Host.Cashier, auth.AuthCard.User);
+    }
+
+    [Fact]
+    public void TheCardPopupClosesWithTheCardWhenTheValidatorAcceptsItAndStaysOpenOtherwise() {
+      Host.CashPage.EndEditing();
+      var accept = false;
+      var popup = new Popup();
+      var model = new PlastekCardViewModel(ModelFactoryBase.Instance.GetDigitStringValueInput(PlastekPluginContext.PlastekCardNumberLength), false);
+      var controller = new PlastekCardViewController(popup, model, card => accept, CardProcessor.Instance);
+      CardProcessor.Instance.Swipe(Track("123456789012"));
+      Assert.False(popup.IsClosed);
+
+      accept = true;
+      Type(model.InputValue, "210987654321");
+      controller.SetCardAndCloseIfValid();
+      Assert.Equal(DialogResult.Ok, popup.Result);
+      Assert.Equal("210987654321", model.Card.Number);
+      Assert.True(model.Card.IsCardByNumber);
+      controller.Dispose();
+    }
+
+    [Fact]
+    public void TheCardPopupsNumpadIsOnlyForADeliveryAndAUserAllowedToPayByCardNumber() {
+      var input = ModelFactoryBase.Instance.GetDigitStringValueInput(12);
+      Assert.True(new PlastekCardViewModel(input, true).IsNumpadEnabled);
+      Assert.False(new PlastekCardViewModel(input, false).IsNumpadEnabled);
+
+      Server.Users.LogIn(Waiter);
+      try {
+        Assert.False(new PlastekCardViewModel(input, true).IsNumpadEnabled);
+      } finally {
+        Server.Users.LogIn(Host.Cashier);
+      }
+    }
+
+    [Fact]
+    public void ReportSettingsConvertToTemplateSettings() {
+      var settings = new PlastekReportSettings {
+        DateBegin = new DateTime(2026, 1, 1), DateEnd = new DateTime(2026, 1, 2), OperationNumber = 100123, Amount = 50, CardNumber = "123456789012"
+      };
+      var template = settings.ConvertToReportTemplateSettings(new WrapContext("en"));
+
+      Assert.Equal(new DateTime(2026, 1, 1), template["DateBegin"]);
+      Assert.Equal(100123m, template["OperationNumber"]);
+      Assert.Equal(50m, template["Amount"]);
+      Assert.Equal("123456789012", template["CardNumber"]);
+    }
+  }
+}
