@@ -11,6 +11,7 @@ using Brarovo.Front.Controllers.Core;
 using Brarovo.Front.Model;
 using Xunit;
 using static Brarovo.CashServer.PaymentSystem.Plastek.Tests.Plastek;
+using Texts = Brarovo.Front.Localization.Resources.PlastekLocalResources;
 
 namespace Brarovo.CashServer.PaymentSystem.Plastek.Tests {
   public sealed class ScreenTests {
@@ -25,6 +26,30 @@ namespace Brarovo.CashServer.PaymentSystem.Plastek.Tests {
     private static void Type(object input, string digits) { ((DigitStringValueInputModel)input).StringValue = digits; }
 
     private static void Type(object input, decimal value) { ((DecimalValueInputModel)input).DecimalValue = value; }
+
+    [Fact]
+    public void EnteringThePlastekScreenNeedsPlastekAnOpenCashShiftAndThePermission() {
+      var screen = new PlastekConfigPageState();
+      ShiftOpen();
+      Assert.True(screen.BeforeEnter(null, false));
+
+      Host.PlastekType.Deleted = true;
+      try {
+        Assert.Contains(Texts.PlastekNoPaymentType, Capture(() => Assert.False(screen.BeforeEnter(null, false))));
+      } finally {
+        Host.PlastekType.Deleted = false;
+      }
+
+      Server.Users.LogIn(Waiter);
+      try {
+        Assert.False(screen.BeforeEnter(null, false));
+      } finally {
+        Server.Users.LogIn(Host.Cashier);
+      }
+
+      ShiftClosed();
+      Assert.False(screen.BeforeEnter(null, false));
+    }
 
     [Fact]
     public void ThePlastekCardStepHasACardOnceTwelveDigitsAreTypedAndSavesIt() {

@@ -32,6 +32,23 @@ namespace Brarovo.CashServer.PaymentSystem.Plastek.Tests {
     }
 
     [Fact]
+    public void WhenProcessingRefusesTheSessionStaysNewAndTheFailureChequePrints() {
+      ShiftClosed();
+      var shiftId = 0;
+      Capture(() => shiftId = ((PlastekOpenSessionResult)PlastekDriverHelper.OpenSession()).TransactionId);
+
+      var text = Capture(() => Host.Run("shift open"));
+      Assert.Contains("The Plastek session is already open on terminal T-0001", text);
+      Assert.Contains("Plastek terminal: T-0001", text);
+      Assert.Contains("Plastek login: front1", text);
+      Assert.Contains(Texts.ChequeOperationFailed, text);
+      Assert.True(PlastekSessionManager.Instance.CurrentSession.IsNew);
+
+      Capture(() => PlastekDriverHelper.CloseSession(shiftId));
+      ShiftClosed();
+    }
+
+    [Fact]
     public void AMappingWithoutTheDeviceLeavesPlastekNotInstalledAndAShiftOpensNoSession() {
       ShiftClosed();
       Host.Mapping.PointToDevice.Remove(Host.PointOfSale);

@@ -37,6 +37,21 @@ namespace Brarovo.Front.Common.MVCFramework {
   public interface IScreenState {
     void Enter();
   }
+
+  /// <summary>What an object disposes with itself.</summary>
+  public sealed class Disposables : IDisposable {
+    private readonly List<IDisposable> items = new List<IDisposable>();
+
+    public T Add<T>(T disposable) where T : IDisposable {
+      items.Add(disposable);
+      return disposable;
+    }
+
+    public void Dispose() {
+      items.ForEach(d => d.Dispose());
+      items.Clear();
+    }
+  }
 }
 
 namespace Brarovo.Front.Common.MessageBox {
@@ -81,20 +96,16 @@ namespace Brarovo.Front.Controllers.Core.Interfaces {
 namespace Brarovo.Front.Controllers.Core {
   /// <summary>The base of the front's controllers: the view manager, the services and the message box.</summary>
   public abstract class Controller : IDisposable {
-    private readonly List<IDisposable> disposables = new List<IDisposable>();
+    private readonly Disposables disposables = new Disposables();
 
     public static ViewManager ViewManager { get; } = new ViewManager();
     public static ServiceFactory Services => ServiceFactory.Instance;
     public static MessageBoxService MessageBox => ViewManager.MessageBox;
 
-    protected T AddDisposable<T>(T disposable) where T : IDisposable {
-      disposables.Add(disposable);
-      return disposable;
-    }
+    protected T AddDisposable<T>(T disposable) where T : IDisposable { return disposables.Add(disposable); }
 
     public virtual void Dispose() {
-      disposables.ForEach(d => d.Dispose());
-      disposables.Clear();
+      disposables.Dispose();
     }
   }
 
@@ -307,7 +318,7 @@ namespace Brarovo.Front.Model.Settings {
     where TModel : SettingsStepModelBase<TModel, TSettings> where TSettings : class, ISettings {
     private static readonly Dictionary<DependencyProperty, Action<TModel, object, object>> Callbacks = new Dictionary<DependencyProperty, Action<TModel, object, object>>();
 
-    private readonly List<IDisposable> disposables = new List<IDisposable>();
+    private readonly Disposables disposables = new Disposables();
 
     protected SettingsStepModelBase(string title, string hint) {
       Title = title;
@@ -360,14 +371,10 @@ namespace Brarovo.Front.Model.Settings {
 
     void ISettingsStepModelBase.Save(ISettings settings) { Save((TSettings)settings); }
 
-    protected T AddDisposable<T>(T disposable) where T : IDisposable {
-      disposables.Add(disposable);
-      return disposable;
-    }
+    protected T AddDisposable<T>(T disposable) where T : IDisposable { return disposables.Add(disposable); }
 
     protected virtual void DisposeCore() {
-      disposables.ForEach(d => d.Dispose());
-      disposables.Clear();
+      disposables.Dispose();
     }
 
     public void Dispose() { DisposeCore(); }
@@ -440,7 +447,7 @@ namespace Brarovo.Front.Main.Settings {
 namespace Brarovo.Front.Main.MVC.States {
   /// <summary>A screen of the front.</summary>
   public abstract class ScreenState : IScreenState, IDisposable {
-    private readonly List<IDisposable> disposables = new List<IDisposable>();
+    private readonly Disposables disposables = new Disposables();
     private object view;
 
     protected View View {
@@ -454,14 +461,10 @@ namespace Brarovo.Front.Main.MVC.States {
 
     public abstract void Enter();
 
-    protected T AddDisposable<T>(T disposable) where T : IDisposable {
-      disposables.Add(disposable);
-      return disposable;
-    }
+    protected T AddDisposable<T>(T disposable) where T : IDisposable { return disposables.Add(disposable); }
 
     public void Dispose() {
-      disposables.ForEach(d => d.Dispose());
-      disposables.Clear();
+      disposables.Dispose();
     }
   }
 
@@ -470,7 +473,7 @@ namespace Brarovo.Front.Main.MVC.States {
 namespace Brarovo.Front.Common.MVCFramework.Validation {
   /// <summary>A popup that gives a result.</summary>
   public abstract class PopupState<TResult> : IDisposable {
-    private readonly List<IDisposable> disposables = new List<IDisposable>();
+    private readonly Disposables disposables = new Disposables();
 
     protected static ModelFactoryBase ModelFactory => ModelFactoryBase.Instance;
     protected IInputObservable InputEvents => CardProcessor.Instance;
@@ -485,14 +488,10 @@ namespace Brarovo.Front.Common.MVCFramework.Validation {
 
     protected static TView GetView<TView>(object model) where TView : View, new() { return new TView { DataContext = model }; }
 
-    protected T AddDisposable<T>(T disposable) where T : IDisposable {
-      disposables.Add(disposable);
-      return disposable;
-    }
+    protected T AddDisposable<T>(T disposable) where T : IDisposable { return disposables.Add(disposable); }
 
     public void Dispose() {
-      disposables.ForEach(d => d.Dispose());
-      disposables.Clear();
+      disposables.Dispose();
     }
   }
 }
