@@ -145,7 +145,7 @@ namespace Brarovo.CashServer.PaymentSystem.Plastek.Tests {
     [Fact]
     public void WithoutDatedTransactionsTheVerificationErrorChequeNamesTheTerminal() {
       OnNewTerminal("T-V3", () => {
-        var text = Run("PLASTEK_VERIFY_REPORT");
+        var text = Capture(new Brarovo.CashServer.PaymentSystem.Plastek.View.PlastekConfigurationPageController(Host.CashRegister).Verify);
         Assert.Contains(Texts.NoUnverifiedTransactions, text);
         Assert.Contains(string.Format(Texts.ChequeInfoTerminalPattern, "T-V3"), text);
       });

@@ -1,4 +1,6 @@
 using System;
+using System.Linq;
+using Brarovo.Common.Plastek;
 using Brarovo.CashServer.PaymentSystem.Plastek.Settings;
 using Brarovo.CashServer.PaymentSystem.Plastek.View;
 using Brarovo.CashServer.Services.Data;
@@ -49,6 +51,33 @@ namespace Brarovo.CashServer.PaymentSystem.Plastek.Tests {
 
       ShiftClosed();
       Assert.False(screen.BeforeEnter(null, false));
+    }
+
+    [Fact]
+    public void TheScreensCardOperationsRunTheirTaskAndPrintTheirCheque() {
+      ShiftOpen();
+      var number = Issue(100);
+      var card = Swiped(number);
+      var text = Capture(() => PlastekDriverHelper.GetCardInfo(card));
+      Assert.Contains(Texts.TaskCardInfo, text);
+      Assert.Contains(Texts.CardStatusActive, text);
+      Assert.Matches(Texts.ChequeBalance + " +100.00", text);
+
+      var payIn = PlastekDriverHelper.ExecuteTaskAndPrintCheque<PlastekPayInResult>(new PlastekPayInTask { Card = card.ConvertTo(), Sum = 20 }, null);
+      text = Capture(() => PlastekDriverHelper.VoidTransaction(card, ((PlastekPayInResult)payIn).TransactionId));
+      Assert.Contains("Voided transaction: " + ((PlastekPayInResult)payIn).TransactionId, text);
+      Assert.Equal(100, Balance(number));
+      Assert.Contains(number, Server.FrontEvents.Journal.Last());
+
+      Capture(() => PlastekDriverHelper.LockCard(new PlastekCard(number)));
+      Assert.Equal(PlastekCardStatus.STATUS_BLOCKED, PlastekProcessing.Instance.GetCardInfo(number).CardStatus);
+      Assert.Contains(Texts.TaskUnlockCard, Capture(() => PlastekDriverHelper.UnlockCard(card)));
+      Assert.Equal(PlastekCardStatus.STATUS_ACTIVE, PlastekProcessing.Instance.GetCardInfo(number).CardStatus);
+
+      var newNumber = NewCardNumber();
+      Assert.Contains(Texts.TaskReplaceCard, Capture(() => PlastekDriverHelper.ReplaceCard(number, Swiped(newNumber))));
+      Assert.Equal(100, Balance(newNumber));
+      Assert.Equal(PlastekCardStatus.STATUS_REPLACED, PlastekProcessing.Instance.GetCardInfo(number).CardStatus);
     }
 
     [Fact]
