@@ -8,6 +8,7 @@ using Brarovo.CashServer.Services.Data.CardParsers;
 using Brarovo.CashServer.Services.RmsEntityRazorWrappers;
 using Brarovo.Data;
 using Brarovo.Front.Common.MessageBox;
+using Brarovo.Front.Common.MVCFramework.ModelInterfaces.Settings;
 using Brarovo.Front.Controllers;
 using Brarovo.Front.Controllers.Core;
 using Brarovo.Front.Model;
@@ -23,6 +24,13 @@ namespace Brarovo.CashServer.PaymentSystem.Plastek.Tests {
       var user = new User(name, pin);
       Server.ServerEntities.Save(user);
       return user;
+    }
+
+    /// <summary>The settings that the step saves into, as the settings dialog does on leaving it.</summary>
+    private static PlastekReportSettings Saved(ISettingsStepModelBase step) {
+      var settings = new PlastekReportSettings();
+      step.Save(settings);
+      return settings;
     }
 
     private static void Type(object input, string digits) { ((DigitStringValueInputModel)input).StringValue = digits; }
@@ -89,8 +97,7 @@ namespace Brarovo.CashServer.PaymentSystem.Plastek.Tests {
 
       Type(step.InputValue, "123456789012");
       Assert.True(step.IsValid);
-      var settings = new PlastekReportSettings();
-      ((Brarovo.Front.Common.MVCFramework.ModelInterfaces.Settings.ISettingsStepModelBase)step).Save(settings);
+      var settings = Saved(step);
       Assert.Equal("123456789012", settings.PlastekCard.Number);
       Assert.True(settings.PlastekCard.IsCardByNumber);
     }
@@ -103,8 +110,7 @@ namespace Brarovo.CashServer.PaymentSystem.Plastek.Tests {
       Type(step.InputValue, "123456789012");
       Assert.True(step.IsValid);
 
-      var settings = new PlastekReportSettings();
-      ((Brarovo.Front.Common.MVCFramework.ModelInterfaces.Settings.ISettingsStepModelBase)step).Save(settings);
+      var settings = Saved(step);
       Assert.Equal("123456789012", settings.CardNumber);
     }
 
@@ -116,8 +122,7 @@ namespace Brarovo.CashServer.PaymentSystem.Plastek.Tests {
       Type(step.InputValue, 100001m);
       Assert.True(step.IsValid);
 
-      var settings = new PlastekReportSettings();
-      ((Brarovo.Front.Common.MVCFramework.ModelInterfaces.Settings.ISettingsStepModelBase)step).Save(settings);
+      var settings = Saved(step);
       Assert.Equal(100001, settings.OperationNumber);
     }
 
@@ -135,8 +140,7 @@ namespace Brarovo.CashServer.PaymentSystem.Plastek.Tests {
       Type(free.SumNumpadState, 12.5m);
       Assert.True(free.IsValid);
 
-      var settings = new PlastekReportSettings();
-      ((Brarovo.Front.Common.MVCFramework.ModelInterfaces.Settings.ISettingsStepModelBase)step).Save(settings);
+      var settings = Saved(step);
       Assert.Equal(300, settings.Amount);
     }
 
@@ -152,8 +156,7 @@ namespace Brarovo.CashServer.PaymentSystem.Plastek.Tests {
       Assert.False(step.IsValid);
       Assert.True(step.NotEnoughPermissions);
 
-      var settings = new PlastekReportSettings();
-      ((Brarovo.Front.Common.MVCFramework.ModelInterfaces.Settings.ISettingsStepModelBase)step).Save(settings);
+      var settings = Saved(step);
       Assert.Same(Waiter, settings.AuthCard.User);
     }
 
