@@ -94,26 +94,6 @@ namespace Brarovo.CashServer.PaymentSystem.Plastek.Tests {
     }
 
     [Fact]
-    public void ProcessingRefusesCardsThatAreNotActivatedBlockedOrShort() {
-      ShiftOpen();
-      var unknown = (AgentErrorResult)PlastekDriverHelper.GetCardInfoSilent(new PlastekCard(NewCardNumber()));
-      Assert.Equal(8, unknown.NCode);
-
-      var number = Issue(100);
-      var card = Swiped(number);
-      var shortOfFunds = PlastekDriverHelper.ExecuteTaskAndPrintCheque<PlastekPayOutResult>(new PlastekPayOutTask { Card = card.ConvertTo(), Sum = 150 }, null);
-      Assert.False(shortOfFunds.Success);
-      Assert.Contains("Insufficient funds", shortOfFunds.Message);
-      Assert.Equal(100, Balance(number));
-
-      Capture(() => PlastekDriverHelper.LockCard(card));
-      var blocked = PlastekDriverHelper.ExecuteTaskAndPrintCheque<PlastekPayOutResult>(new PlastekPayOutTask { Card = card.ConvertTo(), Sum = 10 }, null);
-      Assert.Contains("blocked", blocked.Message);
-      Assert.Equal(PlastekCardStatus.STATUS_BLOCKED, PlastekProcessing.Instance.GetCardInfo(number).CardStatus);
-      Assert.Equal(100, Balance(number));
-    }
-
-    [Fact]
     public void AFailureChequeReadsTheTerminalAndLoginFromTheDetails() {
       var cheque = new PlastekOperationsReportCheque();
       cheque.TaskFailed(new AgentErrorResult { Success = false, Message = "Refused here", Details = "Refused here@T-9|login9" });

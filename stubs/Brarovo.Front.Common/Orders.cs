@@ -404,7 +404,7 @@ namespace Brarovo.CashServer.Services.Data.Orders {
     public OrderCloseInfo CloseInfo { get; set; }
     public bool IsBilled { get; set; }
 
-    public IEnumerable<IPaymentItem> GetPaymentItems() { return Payments.Where(p => p.Status != PaymentItemStatus.Deleting).ToList(); }
+    public IEnumerable<IPaymentItem> GetPaymentItems() { return Payments.Where(p => p.Status != PaymentItemStatus.Deleting && p.Status != PaymentItemStatus.Cancelled).ToList(); }
 
     public IBaseOrder ToBaseOrder() { return this; }
   }
