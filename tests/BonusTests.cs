@@ -102,6 +102,10 @@ namespace Brarovo.CashServer.PaymentSystem.Plastek.Tests {
       order.BonusItems.Add(bonus);
       text = Capture(() => Host.CashPage.Close(order, Host.Cash));
       Assert.Contains(Texts.TaskAuthorization, text);
+      ShiftClosed();
+      Capture(() => Host.CashPage.Storno(order));
+      Assert.False(BonusEvents(order).Last().IsCancelled);
+      ShiftOpen();
       Capture(() => Host.CashPage.Storno(order));
       Assert.True(BonusEvents(order).Last().IsCancelled);
       var operations = (PlastekOperationsReportResult)PlastekDriverHelper.GetOperationsReportResult("2000-01-01 00:00:00", "2100-01-01 00:00:00");

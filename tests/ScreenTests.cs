@@ -151,8 +151,11 @@ namespace Brarovo.CashServer.PaymentSystem.Plastek.Tests {
       Assert.Same(Host.Cashier, step.AuthCard.User);
       Assert.True(step.IsValid);
       Assert.False(step.NotEnoughPermissions);
+      Type(step.InputValue, "9");
+      Assert.Null(step.AuthCard);
+      Assert.False(step.IsValid);
 
-      step.AuthCard = new AuthCard(Waiter);
+      Type(step.InputValue, Waiter.Pin);
       Assert.False(step.IsValid);
       Assert.True(step.NotEnoughPermissions);
 

@@ -121,7 +121,9 @@ namespace Brarovo.CashServer.PaymentSystem.Plastek.Bonus {
                 
                 Log.InfoFormat("Plastek card (number {0}) bonus canceling authorization completed. Is canceled {1}", plastekCard.Number, result);
 
-                CancelBonusEvent(order);
+                if (result) {
+                    CancelBonusEvent(order);
+                }
             } else {
                 var result = isActivated ? PlastekDriverHelper.VoidTransaction(plastekCard, transactionId)
                                          : PlastekDriverHelper.LockCard(plastekCard);

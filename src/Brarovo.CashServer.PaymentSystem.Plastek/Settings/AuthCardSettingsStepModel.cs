@@ -99,10 +99,7 @@ namespace Brarovo.CashServer.PaymentSystem.Plastek.Settings
             var user = users.FirstOrDefault(u => !u.OnlyForPlugins && u.Pin == pin);
 
             // Проверить наличие прав только тогда, когда определился пользователь, иначе индикация будет мерцать
-            if (user != null && user.Allowed(permission))
-            {
-                AuthCard = new AuthCard(user);
-            }
+            AuthCard = user != null ? new AuthCard(user) : null;
         }
 
         protected override void DisposeCore()
