@@ -27,10 +27,10 @@ namespace Brarovo.CashServer.PaymentSystem.Plastek {
         }
 
         public static PlastekReportSettings ShowActivationSettings() {
-            return ShowPlastekCardAndPemissionRequestSettings(PlastekLocalResources.Activation);
+            return ShowPlastekCardAndPermissionRequestSettings(PlastekLocalResources.Activation);
         }
 
-        private static PlastekReportSettings ShowPlastekCardAndPemissionRequestSettings(string title) {
+        private static PlastekReportSettings ShowPlastekCardAndPermissionRequestSettings(string title) {
             var settings = new PlastekReportSettings();
             List<ISettingsStepState> steps = new List<ISettingsStepState>
             {
@@ -60,7 +60,7 @@ namespace Brarovo.CashServer.PaymentSystem.Plastek {
         }
 
         public static PlastekReportSettings ShowCardInfoSettings() {
-            return ShowPlastekCardAndPemissionRequestSettings(PlastekLocalResources.CardInfo);
+            return ShowPlastekCardAndPermissionRequestSettings(PlastekLocalResources.CardInfo);
         }
 
         public static PlastekReportSettings ShowCancelLastOperationSettings() {
@@ -93,7 +93,7 @@ namespace Brarovo.CashServer.PaymentSystem.Plastek {
         }
 
         public static PlastekReportSettings ShowUnblockSettings() {
-            return ShowPlastekCardAndPemissionRequestSettings(PlastekLocalResources.UnblockCard);
+            return ShowPlastekCardAndPermissionRequestSettings(PlastekLocalResources.UnblockCard);
         }
 
         public static PlastekReportSettings ShowReplaceCardSettings() {

@@ -85,9 +85,9 @@ namespace Brarovo.CashServer.PaymentSystem.Plastek.Cheque {
         }
 
         protected Doc MakeDoc(object[] body, bool isDoubleCheque, bool isCopy) {
-            string cafeHeder = ServiceFactory.Instance.Config.CafeSetup.Instance.BillHeader;
+            string cafeHeader = ServiceFactory.Instance.Config.CafeSetup.Instance.BillHeader;
             Doc result = new Doc();
-            result.Add(new Center(new Split(cafeHeder)), new Np());
+            result.Add(new Center(new Split(cafeHeader)), new Np());
             if(isCopy) result.Add(new Fill("-", new Center(PlastekLocalResources.ChequeCopy)));
             if(printCount > 0) result.Add(new Center(string.Format(PlastekLocalResources.ChequePrintRepeatPattern, printCount)));
             result.Add(body);

@@ -29,7 +29,7 @@ namespace Brarovo.CashServer.PaymentSystem.Plastek.Reports
         /// <returns>Если отчет нужно вывести, + производит подсчет данных</returns>
 		public override bool ShowSettingsDialog(bool canCancelSettings = true)
         {
-			return ShowSettingsDialog<PlastekReportSettings>((_1, _2, _) => PlastekViewManager.ShowPlastekReportConfigWithCard(_1, _2), ref settings, Name, canCancelSettings);
+			return ShowSettingsDialog<PlastekReportSettings>((reportSettings, reportName, _) => PlastekViewManager.ShowPlastekReportConfigWithCard(reportSettings, reportName), ref settings, Name, canCancelSettings);
         }
 
 		protected override PlastekReportCheque<PlastekCardReportResult> CalculateAction()

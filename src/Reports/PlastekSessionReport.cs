@@ -50,7 +50,7 @@ namespace Brarovo.CashServer.PaymentSystem.Plastek.Reports
             }
             else
             {
-				return ShowSettingsDialog<PlastekReportSettings>((_1, _2, _) => PlastekViewManager.ShowPlastekReportConfigWithoutCard(_1, _2), ref settings, Name, canCancelSettings);
+				return ShowSettingsDialog<PlastekReportSettings>((reportSettings, reportName, _) => PlastekViewManager.ShowPlastekReportConfigWithoutCard(reportSettings, reportName), ref settings, Name, canCancelSettings);
             }
 
             return Settings != null;

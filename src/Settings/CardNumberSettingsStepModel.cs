@@ -14,7 +14,7 @@ namespace Brarovo.CashServer.PaymentSystem.Plastek.Settings
     internal sealed class CardNumberSettingsStepModel : SettingsStepModelBase<CardNumberSettingsStepModel, ICardNumberSettings>
     {
         public static readonly DependencyProperty CardNumberProperty = Register(m => m.CardNumber,
-            OperationNumberPropertyChangedCallback);
+            CardNumberPropertyChangedCallback);
 
         public IDigitStringValueInputModel InputValue { get; private set; }
 
@@ -41,7 +41,7 @@ namespace Brarovo.CashServer.PaymentSystem.Plastek.Settings
                 null;
         }
 
-        private static void OperationNumberPropertyChangedCallback(CardNumberSettingsStepModel model,
+        private static void CardNumberPropertyChangedCallback(CardNumberSettingsStepModel model,
             DpChangedEventArgs<string> args)
         {
             model.IsValid = !string.IsNullOrEmpty(model.CardNumber) &&

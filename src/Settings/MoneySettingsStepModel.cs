@@ -15,7 +15,7 @@ namespace Brarovo.CashServer.PaymentSystem.Plastek.Settings
     {
         public decimal Amount { get; set; }
 
-        private readonly decimal palstekMultiplicity;
+        private readonly decimal plastekMultiplicity;
 
         private readonly IMoneyValueInputModel sumNumpadState;
 
@@ -28,7 +28,7 @@ namespace Brarovo.CashServer.PaymentSystem.Plastek.Settings
             base(PlastekLocalResources.Sum, PlastekLocalResources.SumHint)
         {
             IsValid = false;
-            this.palstekMultiplicity = salePrice;
+            this.plastekMultiplicity = salePrice;
             sumNumpadState = AddDisposable(ModelFactory.GetMoneyValueInput(maxValue: 100000000));
             sumNumpadState.ValueChanged += SumNumpadState_ValueChanged;
         }
@@ -36,7 +36,7 @@ namespace Brarovo.CashServer.PaymentSystem.Plastek.Settings
         private void SumNumpadState_ValueChanged(object sender, EventArgs e)
         {
             Amount = SumNumpadState.DecimalValue;
-            IsValid = Amount > 0 && (palstekMultiplicity == 0 || Amount % palstekMultiplicity == 0);
+            IsValid = Amount > 0 && (plastekMultiplicity == 0 || Amount % plastekMultiplicity == 0);
         }
 
         protected override void Load(IMoneySettings entity)

@@ -24,10 +24,10 @@ namespace Brarovo.CashServer.PaymentSystem.Plastek.Settings
         {
             IsValid = false;
             InputValue = AddDisposable(ModelFactory.GetNumberValueInput(decimalPlaces: 0, maxValue: MaxOperationNumber));
-            InputValue.ValueChanged += Events_CardNumberChanged;
+            InputValue.ValueChanged += Events_OperationNumberChanged;
         }
 
-        private void Events_CardNumberChanged(object sender, System.EventArgs eventArgs)
+        private void Events_OperationNumberChanged(object sender, System.EventArgs eventArgs)
         {
             OperationNumber = (int)InputValue.DecimalValue;
             IsValid = OperationNumber > MinOperationNumber;
@@ -45,7 +45,7 @@ namespace Brarovo.CashServer.PaymentSystem.Plastek.Settings
 
         protected override void DisposeCore()
         {
-            InputValue.ValueChanged -= Events_CardNumberChanged;
+            InputValue.ValueChanged -= Events_OperationNumberChanged;
             base.DisposeCore();
         }
     }

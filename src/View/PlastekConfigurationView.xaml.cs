@@ -12,9 +12,9 @@ namespace Brarovo.CashServer.PaymentSystem.Plastek.View
             InitializeComponent();
         }
 
-        internal void SetController(PlastekConfigurationPageController controllerIternal)
+        internal void SetController(PlastekConfigurationPageController controllerInternal)
         {
-            controller = controllerIternal;
+            controller = controllerInternal;
         }
 
         private void btnAddMoney_Click(object sender, RoutedEventArgs e)
