@@ -35,12 +35,12 @@ namespace Brarovo.CashServer.PaymentSystem.Plastek {
 
         protected sealed override PlastekCardTransaction CreateTransaction(IServiceOrderItem orderItem, TData data, IOrderPrices orderPrices, Guid? sessionId) {
             var terminalSettings = PlastekMapping.Instance.GetCurrentPointOfSaleSettings();
-            return new PlastekCardTransaction(DateTime.Now, orderItem.PaymentSystem, TransactionCardType, sessionId, orderPrices[(IDishOrderEntry)orderItem].Cost, data.Card, terminalSettings.TerminalId);
+            return new PlastekCardTransaction(DateTime.Now, orderItem.PaymentSystem, TransactionCardType, sessionId, orderPrices[orderItem].Cost, data.Card, terminalSettings.TerminalId);
         }
 
         protected sealed override PlastekCardTransaction CreateCancelTransaction(IServiceOrderItem orderItem, TData data, IOrderPrices orderPrices, Guid? sessionId) {
             var terminalSettings = PlastekMapping.Instance.GetCurrentPointOfSaleSettings();
-            return new PlastekCardTransaction(DateTime.Now, orderItem.PaymentSystem, CancelTransactionCardType, sessionId, orderPrices[(IDishOrderEntry)orderItem].Cost, data.Card, terminalSettings.TerminalId);
+            return new PlastekCardTransaction(DateTime.Now, orderItem.PaymentSystem, CancelTransactionCardType, sessionId, orderPrices[orderItem].Cost, data.Card, terminalSettings.TerminalId);
         }
 
         protected sealed override ICheque PerformTransaction(IServiceOrderItem orderItem, PlastekCardTransaction transaction, TData data, IBaseOrder order, IOrderPrices orderPrices) {

@@ -29,7 +29,7 @@ namespace Brarovo.CashServer.PaymentSystem.Plastek {
         protected override Pair<AgentPostResult, ICheque> ExecuteTransactionTaskAndPrintCheque(IServiceOrderItem orderItem, PlastekCard card, IOrderPrices orderPrices) {
             var task = new PlastekPayInTask();
             task.Card = card.ConvertTo();
-            task.Sum = orderPrices[(IDishOrderEntry) orderItem].Cost;
+            task.Sum = orderPrices[orderItem].Cost;
 
             var cheque = new PlastekPayInCheque(card.Number);
             var taskRes = PlastekDriverHelper.ExecuteTaskAndPrintCheque<PlastekPayInResult>(task, cheque);
@@ -41,9 +41,8 @@ namespace Brarovo.CashServer.PaymentSystem.Plastek {
             task.Card = card.ConvertTo();
             task.VoidedTransactionId = transaction.TransactionId;
 
-            var cheque = new PlastekVoidTransactionCheque(card.Number, (ICashRegister)null);
-            var taskRes = PlastekDriverHelper.ExecuteTaskAndPrintCheque<PlastekVoidTransactionResult>(task, cheque);
-            return taskRes;
+            var cheque = new PlastekVoidTransactionCheque(card.Number, null);
+            return PlastekDriverHelper.ExecuteTaskAndPrintCheque<PlastekVoidTransactionResult>(task, cheque);
         }
     }
 }

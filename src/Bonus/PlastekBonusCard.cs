@@ -77,7 +77,7 @@ namespace Brarovo.CashServer.PaymentSystem.Plastek.Bonus {
 
         private bool Callback(AgentPostResult agentresult) {
             if (agentresult.Success) {
-                transactionId = ((PlastekOperationTaskResult)(object)agentresult).TransactionId;
+                transactionId = ((PlastekOperationTaskResult)agentresult).TransactionId;
 
                 if (agentresult is PlastekAuthorizationResult authResult) {
                     authId = authResult.AuthId;
@@ -95,7 +95,7 @@ namespace Brarovo.CashServer.PaymentSystem.Plastek.Bonus {
                 return decimal.Zero;
             }
 
-            transactionId = ((PlastekOperationTaskResult)(object)agentResult).TransactionId;
+            transactionId = ((PlastekOperationTaskResult)agentResult).TransactionId;
 
             if (agentResult is PlastekAuthorizationResult authResult) {
                 authId = authResult.AuthId;

@@ -69,7 +69,7 @@ namespace Brarovo.CashServer.PaymentSystem.Plastek.Cheque {
                 body.Add(new F1(new Center(ChequeTerminalProblems)));
 
                 foreach (var transaction in Result.ProblemTransactions) {
-                    body.Add(new Pair(transaction.Date.ToString("yyyy-MM-dd HH:mm:ss"), transaction.Type.GetFriendlyName()));
+                    body.Add(new Pair(transaction.Date.ToString(DateFormat), transaction.Type.GetFriendlyName()));
                     body.Add(new Left(transaction.PlastekCard.Number, " ", transaction.PlastekTransactionId.GetValueOrFakeDefault()));
                     
                     if (transaction.Type.IsFinanceTransaction()) {

@@ -12,7 +12,7 @@ namespace Brarovo.CashServer.PaymentSystem.Plastek.View {
 
     private static bool GetNumpadEnabled(bool isPaymentForDeliveryOrder) {
       return isPaymentForDeliveryOrder
-        && (bool?) ServiceFactory.Instance.Users.ActiveSession?.User.Allowed(
+        && ServiceFactory.Instance.Users.ActiveSession?.User.Allowed(
           Permission.CAN_DEPOSIT_PAYMENT_BY_CARD_NUMBER) == true;
     }
 

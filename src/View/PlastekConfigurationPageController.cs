@@ -302,8 +302,7 @@ namespace Brarovo.CashServer.PaymentSystem.Plastek.View
 
 		private void ShowReport(IReport report, bool single = false)
 		{
-			var viewManager = ViewManager;
-			viewManager.NavigateToReports(single ? new System.Collections.Generic.List<IReport> { report } : PlastekReports.VisibleReports, report, this.CashRegister);
+			ViewManager.NavigateToReports(single ? new System.Collections.Generic.List<IReport> { report } : PlastekReports.VisibleReports, report, this.CashRegister);
 		}
 
 		public static void OpenSession()
