@@ -115,15 +115,15 @@ namespace Brarovo.CashServer.PaymentSystem.Plastek.Tests {
     }
 
     [Fact]
-    public void TheOperationNumberStepIsValidAboveOneHundredThousand() {
+    public void TheOperationNumberStepIsValidFromOneHundredThousand() {
       var step = new OperationNumberSettingsStepModel();
-      Type(step.InputValue, 100000m);
+      Type(step.InputValue, 99999m);
       Assert.False(step.IsValid);
-      Type(step.InputValue, 100001m);
+      Type(step.InputValue, 100000m);
       Assert.True(step.IsValid);
 
       var settings = Saved(step);
-      Assert.Equal(100001, settings.OperationNumber);
+      Assert.Equal(100000, settings.OperationNumber);
     }
 
     [Fact]

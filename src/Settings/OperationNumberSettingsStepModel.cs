@@ -30,7 +30,7 @@ namespace Brarovo.CashServer.PaymentSystem.Plastek.Settings
         private void Events_OperationNumberChanged(object sender, System.EventArgs eventArgs)
         {
             OperationNumber = (int)InputValue.DecimalValue;
-            IsValid = OperationNumber > MinOperationNumber;
+            IsValid = OperationNumber >= MinOperationNumber;
         }
 
         protected override void Load(IOperationNumberSettings entity)

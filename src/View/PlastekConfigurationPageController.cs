@@ -94,7 +94,8 @@ namespace Brarovo.CashServer.PaymentSystem.Plastek.View
 							Amount = decimal.One,
 							FixedPrice = product.SalePrice,
 							ItemSaleEventId = Guid.NewGuid(),
-							ItemCookingEventId = Guid.NewGuid()
+							ItemCookingEventId = Guid.NewGuid(),
+							Category = product.Category
 						};
 					ProcessOperation(item, holder.Target, user, holder.LockedObjects);
 				}
